@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Billboard : MonoBehaviour
+{	
+	void FixedUpdate ()
+    {
+        transform.LookAt(MainGameController.MainCamera.transform);
+	}
+}
