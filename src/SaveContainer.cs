@@ -38,7 +38,7 @@ public class SaveContainer : MonoBehaviour
         return _thisController;
     }
 
-    public static bool GetBoolValue(string characterString, string toFetch, bool defaultValue, 
+    public static bool GetBoolValue(string characterString, string toFetch, bool defaultValue = false, 
 		string within = "", string contains = "")
 	{
         
@@ -55,7 +55,7 @@ public class SaveContainer : MonoBehaviour
 		PlayerPrefs.SetInt(CurrentProfile + "." + characterString + "." + toFetch, toSet ? 1 : 0);
 	}
 
-	public static float GetFloatValue(string characterString, string toFetch, float defaultValue, string legacy = "")
+	public static float GetFloatValue(string characterString, string toFetch, float defaultValue = 0f, string legacy = "")
 	{
 		return PlayerPrefs.GetFloat(CurrentProfile + "." + characterString + "." + toFetch, legacy != string.Empty ? PlayerPrefs.GetInt(legacy, (int)defaultValue) : defaultValue);
 	}

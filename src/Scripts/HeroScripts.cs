@@ -291,7 +291,7 @@ public class TortugaEgg : MonoBehaviour
         if (creepySound && audio)
         {
             audio.clip = creepySound;
-            audio.volume = SoundTool.SoundVolume / 500;
+            audio.volume = SoundTool.SoundVolume / 500f;
             audio.Play();
         }
     }
@@ -300,7 +300,7 @@ public class TortugaEgg : MonoBehaviour
     {
         anim.enabled = MainGameController.isGameAnimEnabled();
         audio.enabled = MainGameController.isGameAnimEnabled();
-        audio.volume = SoundTool.SoundVolume / 500;
+        audio.volume = SoundTool.SoundVolume / 500f;
     }
 
     void FixedUpdate()

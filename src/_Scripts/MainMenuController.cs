@@ -438,9 +438,9 @@ public class MainMenuController : MonoBehaviour
 		Draws.Add(FoilDraw.Label(new Rect(0,720,1024,40), "(c) MeldaRo 2014", Color.white, true, "Settings", new Vector2(), -2,false,14));
 		Draws.Add(FoilDraw.Texture(new Vector2(389,28), AssetController.Img_Audio, true, "Settings", new Vector2(), -1));
 		Draws.Add(FoilDraw.Label(new Rect(200,76,216,128), "Sound FX", Color.white, true, "Settings", new Vector2(), -2,true,28));
-		Draws.Add(SoundSlider = FoilDraw.Slider(new Rect(200,174,216,64), drawOrder:-1, min: 0, max: 100, saveSection: "Settings", currentVal: SoundTool.SoundVolume));
+		Draws.Add(SoundSlider = FoilDraw.Slider(new Rect(200,174,216,64), imageDepth:-1, minValue: 0, maxValue: 100, clearTitle: "Settings", defaultValue: SoundTool.SoundVolume));
 		Draws.Add(FoilDraw.Label(new Rect(608,76,216,128), "Music", Color.white, true, "Settings", new Vector2(), -2,true,28));
-		Draws.Add(MusicSlider = FoilDraw.Slider(new Rect(608,174,216,64), drawOrder:-1, min: 0, max: 100, saveSection: "Settings", currentVal: SoundTool.MusicVolume));
+		Draws.Add(MusicSlider = FoilDraw.Slider(new Rect(608,174,216,64), imageDepth:-1, minValue: 0, maxValue: 100, clearTitle: "Settings", defaultValue: SoundTool.MusicVolume));
 		Draws.Add(FoilDraw.Texture(new Vector2(832, 672), AssetController.Img_MeldaRo_Logo, true, "Settings", new Vector2(), -1));
 		
 		if (Debug.isDebugBuild)

@@ -71,6 +71,7 @@ public class PipHandler : MonoBehaviour
 				transform.LookAt(following.transform.position);
             }
         }
+        ManagePulloutSpeed();
 	}
 	void ManagePulloutSpeed()//private
 	{
