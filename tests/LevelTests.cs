@@ -1,0 +1,182 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : GameTest
+{
+	// a level of the campaign, past its intro
+	void PlayLevel(int level, string hero = "Hydrexz")
+	{
+		SkipTutorial();
+		SaveContainer.PlayLevel = level;
+		MainGameController.PlayHeroData = HeroDataHub.HeroDataInfo.First(h => h.HeroName == hero);
+		Load("MainGame");
+		Until(() => MainGameController.GameState != MainGameState.LevelIntro, 4, "the intro to end");
+	}
+
+	// steers the hero over the nearest waiting troops until its tail is that long
+	void CollectTroops(int count)
+	{
+		for (int tries = 0; Hero.Eggs.Count < count && tries < 10; tries++)
+		{
+			TroopScript troop = Troops(TroopState.NotCollected).OrderBy(t => Vector3.Distance(t.transform.position, Hero.positionVector)).First();
+			SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
+		}
+		Assert.True(Hero.Eggs.Count >= count);
+	}
+
+	static Defenses[] Defenses()
+	{
+		return GameObject.FindGameObjectsWithTag("Defense").Select(g => g.GetComponent<Defenses>()).ToArray();
+	}
+
+	[Fact]
+	public void TheLevelIsBuiltFromTheRulesForItsNumber()
+	{
+		PlayLevel(7);
+		Defenses[] defenses = Defenses();
+		Assert.Equal(2, defenses.Count(d => d.isCastle));
+		Assert.Equal(2, defenses.Count(d => !d.isCastle && d.projectile && !(d is Cannon)));
+		Assert.Equal(1, defenses.Count(d => d is Cannon));
+		Assert.Equal(2, MainGameController.CastlesAlive);
+		Assert.All(GameObject.FindGameObjectsWithTag("Edge"), e => Assert.False(e.GetComponent<Edge>().safety));
+		Assert.InRange(GameObject.FindGameObjectsWithTag("Obstacle").Length, 1, 3);
+		Assert.NotEmpty(PathFinding.Controller.troopSpawns);
+	}
+
+	[Fact]
+	public void TheHudShowsTheLevelAndATroopsFirstLevelShowsItsIntro()
+	{
+		PlayLevel(2);
+		Assert.Equal(MainGameState.TroopIntro, MainGameController.GameState);
+		Frames(1);
+		Assert.Contains("LEVEL 2", Labels());
+		Assert.Contains("BATTLE GEMS: 20", Labels());
+		Assert.Contains("Troop_Intro_Box", Draws("texture").Select(d => d.Text));
+		Assert.Contains("Archer", Labels());
+		Click(500, 500);
+		Assert.Equal(MainGameState.InMotion, MainGameController.GameState);
+		Assert.DoesNotContain("Archer", Labels());
+		Assert.True(SaveContainer.GetBoolValue("Archer", "introwatch"));
+		Assert.Contains("Btn_Pause", Draws("texture").Select(d => d.Text));
+	}
+
+	[Fact]
+	public void TheHeroTurnsByKeyOrDPadNeverBackAndBouncesOffBumpers()
+	{
+		SaveContainer.DPad = true;
+		PlayLevel(1);
+		Assert.Equal(Vector3.back, Hero.targetDirection);
+		Press(KeyCode.LeftArrow);
+		Until(() => Hero.targetDirection == Vector3.left, 0.5f, "a left turn");
+		Press(KeyCode.RightArrow);
+		Seconds(0.3f);
+		Assert.Equal(Vector3.left, Hero.targetDirection);
+		GuiDraw up = Draws("texture").First(d => d.Text == "Btn_DDpad_Up");
+		Click(up.Rect.x + up.Rect.width / 2, up.Rect.y + up.Rect.height / 2);
+		Until(() => Hero.targetDirection == Vector3.forward, 0.5f, "the DPad's turn");
+		int health = Hero.Health;
+		Until(() => Hero.targetDirection == Vector3.back, 20, "a bounce off the bumpers");
+		Assert.Equal(health, Hero.Health);
+		Assert.Equal(MainGameState.InMotion, MainGameController.GameState);
+	}
+
+	[Fact]
+	public void TroopsWaitWithCompassArrowsJoinTheTailScatterWhenItIsHitAndDespawn()
+	{
+		PlayLevel(1, "Sidero");
+		Assert.Equal(2, Troops(TroopState.NotCollected).Count);
+		Assert.Equal(2, Hero.GetComponentsInChildren<HeroArrow>().Length);
+		CollectTroops(2);
+		Assert.Equal(Troops(TroopState.NotCollected).Count, Hero.GetComponentsInChildren<HeroArrow>().Length);
+		Seconds(1);
+		Assert.InRange(Vector3.Distance(Hero.Eggs[0].transform.position, Hero.transform.position), 0.7f, 1.01f);
+		Hero.Eggs[Hero.Eggs.Count - 1].transform.position = Hero.transform.position + Hero.targetDirection * 0.5f;
+		Frames(1);
+		Assert.Empty(Hero.Eggs);
+		Assert.Equal(Troops(TroopState.NotCollected).Count, Hero.GetComponentsInChildren<HeroArrow>().Length);
+		float missed = StatContainer.TroopsMissed;
+		Seconds(21);
+		Assert.True(StatContainer.TroopsMissed >= missed + 2);
+	}
+
+	[Fact]
+	public void SentTroopsPathToTheDefensesAndHitThemWhileTowersShootBack()
+	{
+		SaveContainer.Warnings = true;
+		PlayLevel(1, "Sidero");
+		CollectTroops(2);
+		int sent = Hero.Eggs.Count;
+		Press(KeyCode.Space);
+		Frames(sent);
+		Assert.Empty(Hero.Eggs);
+		Assert.Equal(sent, Game.fightingEggs.Count);
+		Assert.All(Game.fightingEggs, t => Assert.Equal(TroopState.Attacking, t.state));
+		Seconds(1);
+		Assert.True(PipHandler.pullOutAmount > 0);
+		Assert.Contains("Filo_Boss_Level", SoundTool.ThisController().audioThing.clip.name);
+		Assert.Single(Draws("button"));
+		Until(() => Defenses().Any(d => d.Health < d.MaxHealth), 30, "a defense to be hit");
+		Until(() => GameObject.FindGameObjectsWithTag("Projectile").Any(p => p.GetComponent<Projectile>().troopTarget), 10, "a tower to fire at a troop");
+		foreach (TowerWarning warning in GameObject.FindGameObjectsWithTag("Defense").Select(d => d.GetComponentInChildren<TowerWarning>()).Where(w => w))
+		{
+			bool near = Vector3.Distance(warning.transform.position, Hero.transform.position) <= warning.range + 3;
+			Assert.Equal(near, warning.transform.GetChild(0).gameObject.activeSelf || warning.transform.GetChild(1).gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void FallenDefensesLeaveGemsAndTheLastCastleWinsTheLevel()
+	{
+		PlayLevel(1);
+		Defenses tower = Defenses().First(d => !d.isCastle && d.projectile);
+		tower.Health = 0;
+		Frames(2);
+		Assert.False(tower);
+		GameObject gem = GameObject.FindGameObjectsWithTag("Bonus").Single();
+		float gems = SaveContainer.BattleGems;
+		SteerTo(() => gem.transform.position, () => SaveContainer.BattleGems > gems, 30);
+		Assert.Equal(gems + 1, SaveContainer.BattleGems);
+		foreach (Defenses castle in Defenses().Where(d => d.isCastle))
+			castle.Health = 0;
+		Frames(2);
+		Assert.Equal(MainGameState.VictoryPan, MainGameController.GameState);
+		Assert.Equal(2f, SaveContainer.PlayLevel);
+		Until(() => MainGameController.GameState == MainGameState.VictoryScreen, 3, "the victory screen");
+		Frames(2);
+		Assert.Contains("YOU ARE VICTORIOUS", Labels());
+		Assert.Contains("Destroyed Targets", Labels());
+		Assert.Equal(gems + 4, SaveContainer.BattleGems);
+		Click("Next Level");
+		Assert.Contains("LEVEL 2", Labels());
+	}
+
+	// steers into the nearest fence again and again until the hero is beaten
+	void RunIntoFences()
+	{
+		GameObject fence = GameObject.FindGameObjectsWithTag("Fence").OrderBy(f => Vector3.Distance(f.transform.position, Hero.positionVector)).First();
+		int health = Hero.Health;
+		SteerTo(() => fence.transform.position, () => Hero.Health < health, 30);
+		SteerTo(() => fence.transform.position, () => MainGameController.GameState == MainGameState.DefeatPan, 60);
+	}
+
+	[Fact]
+	public void BumpsHurtAndABeatenHeroIsSavedForRisingGemsOrDropsALevel()
+	{
+		PlayLevel(2, "Sidero");
+		Click(500, 500);
+		RunIntoFences();
+		Frames(2);
+		Assert.Contains("SAVE ME", Labels());
+		Click(500, 420);
+		Assert.Equal(19f, SaveContainer.BattleGems);
+		Assert.Equal(2f, SaveContainer.GetFloatValue("Sidero", "savecost"));
+		Assert.Equal(MainGameState.SaveMeIntro, MainGameController.GameState);
+		Until(() => MainGameController.GameState == MainGameState.InMotion, 4, "the game to go on");
+		Assert.Equal(Hero.HealthMax, Hero.Health);
+		RunIntoFences();
+		Seconds(5.5f);
+		Assert.Equal(1f, SaveContainer.PlayLevel);
+		Assert.Contains("LEVEL 1", Labels());
+	}
+}
