@@ -46,10 +46,16 @@ public abstract class GameTest : IDisposable
 		Frames(2);
 	}
 
+	// the one-shot sounds that played, with their volumes
+	protected readonly List<KeyValuePair<AudioClip, float>> Heard = new List<KeyValuePair<AudioClip, float>>();
+
 	protected void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
+		{
 			Engine.Step();
+			Heard.AddRange(Engine.Sounds);
+		}
 	}
 
 	protected void Seconds(float seconds)

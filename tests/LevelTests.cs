@@ -179,4 +179,74 @@ public class LevelTests : GameTest
 		Assert.Equal(1f, SaveContainer.PlayLevel);
 		Assert.Contains("LEVEL 1", Labels());
 	}
+
+	[Fact]
+	public void ThePauseMenuSetsZoomDPadRangesAndVolumesThenResumesOrLeaves()
+	{
+		PlayLevel(1);
+		Press(KeyCode.Escape);
+		Frames(2);
+		Assert.Equal(MainGameState.Paused, MainGameController.GameState);
+		Click(272 + 215, 330);
+		Assert.Equal(12f, SaveContainer.ZoomLevel);
+		Click("TOGGLE DPAD");
+		Assert.True(SaveContainer.DPad);
+		Assert.Contains("Btn_DDpad_Up", Draws("texture").Select(d => d.Text));
+		Click("TOGGLE RANGES");
+		Assert.True(SaveContainer.Warnings);
+		Click(272 + 216 * 0.25f, 460);
+		Click(550 + 216 * 0.75f, 460);
+		Assert.Equal(25, SoundTool.SoundVolume);
+		Assert.Equal(75, SoundTool.MusicVolume);
+		Click("Resume");
+		Assert.Equal(MainGameState.InMotion, MainGameController.GameState);
+		Press(KeyCode.Escape);
+		Frames(2);
+		Click("Main Menu");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void StatsCountForTheLevelAndOverallAndEachProfileKeepsItsOwn()
+	{
+		PlayLevel(1, "Sidero");
+		CollectTroops(1);
+		float collected = StatContainer.levelTroopsCollected;
+		Assert.True(collected >= 1);
+		Assert.Equal(collected, StatContainer.TroopsCollected);
+		Load("MainGame");
+		Assert.Equal(0f, StatContainer.levelTroopsCollected);
+		Assert.Equal(collected, StatContainer.TroopsCollected);
+		SaveContainer.BattleGems = 7;
+		SaveContainer.SetProfile("Second");
+		Assert.Equal(20f, SaveContainer.BattleGems);
+		Assert.Equal(0f, StatContainer.TroopsCollected);
+		SaveContainer.SetProfile("Default");
+		Assert.Equal(7f, SaveContainer.BattleGems);
+		Assert.Equal(collected, StatContainer.TroopsCollected);
+		SaveContainer.Clear();
+		Assert.Equal(20f, SaveContainer.BattleGems);
+		Assert.Equal(0f, StatContainer.TroopsCollected);
+	}
+
+	[Fact]
+	public void MusicAndSoundsPlayAtTheirSetVolumes()
+	{
+		SoundTool.MusicVolume = 40;
+		SoundTool.SoundVolume = 70;
+		Load("MainMenu");
+		AudioSource music = SoundTool.ThisController().audioThing;
+		Assert.Equal("MENU", music.clip.name);
+		Assert.Equal(0.4f, music.volume, 3);
+		Click("Work Shop");
+		Assert.Contains(Heard, s => s.Key == AssetController._Menu_ButtonClick && s.Value == 0.7f);
+		SkipTutorial();
+		Load("MainGame");
+		music = SoundTool.ThisController().audioThing;
+		Assert.Equal("Menu_Mellow_Loop1", music.clip.name);
+		Assert.True(music.isPlaying);
+		SoundTool.MusicVolume = 10;
+		Frames(1);
+		Assert.Equal(0.1f, music.volume, 3);
+	}
 }

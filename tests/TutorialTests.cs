@@ -39,4 +39,18 @@ public class TutorialTests : GameTest
 		Assert.True(Shows("TUTORIAL COMPLETE"));
 		Assert.Equal(gems + 5, SaveContainer.BattleGems);
 	}
+
+	[Fact]
+	public void TheTutorialCanBeSkippedFromThePauseMenu()
+	{
+		Load("MainMenu");
+		Click("Play Tutorial");
+		Until(() => MainGameController.GameState == MainGameState.InMotion, 5, "the tutorial to start");
+		Press(KeyCode.Escape);
+		Frames(2);
+		Click("Skip Tutorial");
+		Assert.False(TutorialHandler.OnTutorial);
+		Assert.Contains("LEVEL 1", Labels());
+		Assert.False(TutorialHandler.TutorialFlag);
+	}
 }
