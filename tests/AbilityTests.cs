@@ -17,14 +17,6 @@ public class AbilityTests : GameTest
 		Frames(1);
 	}
 
-	void SendATroop()
-	{
-		TroopScript troop = Troops(TroopState.NotCollected).First();
-		SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
-		Press(KeyCode.Space);
-		Until(() => Game.fightingEggs.Count > 0, 1, "a troop to attack");
-	}
-
 	[Theory]
 	[InlineData("Hydrexz")]
 	[InlineData("NekRow")]
@@ -36,7 +28,9 @@ public class AbilityTests : GameTest
 	{
 		SkipTutorial();
 		MainGameController.PlayHeroData = HeroDataHub.HeroDataInfo.First(h => h.HeroName == hero);
-		Load("MainGame");
+		// Tortuga's eggs need an obstacle: a level may be built without one, so it is built again
+		for (int tries = 0; tries < 5 && (tries == 0 || GameObject.FindGameObjectsWithTag("Obstacle").Length == 0); tries++)
+			Load("MainGame");
 		Until(() => MainGameController.GameState == MainGameState.InMotion, 4, "the level to start");
 		int waiting = Troops(TroopState.NotCollected).Count;
 		switch (hero)
@@ -51,7 +45,7 @@ public class AbilityTests : GameTest
 			Press(KeyCode.Z);
 			Until(() => Hero.Eggs.Count == 3, 2, "three wights in the tail");
 			Assert.All(Hero.Eggs, t => Assert.False(t.Wightable));
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; i < 20; i++)
 			{
 				Game.SpawnEgg();
 				TroopScript troop = Troops(TroopState.NotCollected).Last();
@@ -64,7 +58,7 @@ public class AbilityTests : GameTest
 		case "Sidero":
 			Press(KeyCode.Z);
 			Assert.Equal(Hero.AbilityMax, Hero.AbilityCD);
-			SendATroop();
+			Attack();
 			Assert.True(Hero.BounceProtect);
 			Assert.Single(Hero.GetComponentsInChildren<SideroShield>());
 			Press(KeyCode.Z);
@@ -75,15 +69,13 @@ public class AbilityTests : GameTest
 		case "StoneBelly":
 			Press(KeyCode.Z);
 			Until(() => Troops(TroopState.NotCollected).Count >= waiting + 3, 2, "three more troops");
-			while (Hero.Eggs.Count < 3)
-			{
-				TroopScript troop = Troops(TroopState.NotCollected).OrderBy(t => Vector3.Distance(t.transform.position, Hero.positionVector)).First();
-				SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
-			}
+			foreach (TroopScript troop in Troops(TroopState.NotCollected).Skip(waiting))
+				Hero.ForceJoin(troop);
 			Seconds(1);
 			Hero.Eggs[Hero.Eggs.Count - 1].transform.position = Hero.transform.position + Hero.targetDirection * 0.5f;
 			Frames(1);
 			Assert.Equal(2, Hero.Eggs.Count);
+			Assert.Equal(waiting + 1, Troops(TroopState.NotCollected).Count);
 			break;
 		case "Tortuga":
 			Press(KeyCode.Z);

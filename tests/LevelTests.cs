@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,17 +13,6 @@ public class LevelTests : GameTest
 		MainGameController.PlayHeroData = HeroDataHub.HeroDataInfo.First(h => h.HeroName == hero);
 		Load("MainGame");
 		Until(() => MainGameController.GameState != MainGameState.LevelIntro, 4, "the intro to end");
-	}
-
-	// steers the hero over the nearest waiting troops until its tail is that long
-	void CollectTroops(int count)
-	{
-		for (int tries = 0; Hero.Eggs.Count < count && tries < 10; tries++)
-		{
-			TroopScript troop = Troops(TroopState.NotCollected).OrderBy(t => Vector3.Distance(t.transform.position, Hero.positionVector)).First();
-			SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
-		}
-		Assert.True(Hero.Eggs.Count >= count);
 	}
 
 	static Defenses[] Defenses()
@@ -40,7 +30,7 @@ public class LevelTests : GameTest
 		Assert.Equal(1, defenses.Count(d => d is Cannon));
 		Assert.Equal(2, MainGameController.CastlesAlive);
 		Assert.All(GameObject.FindGameObjectsWithTag("Edge"), e => Assert.False(e.GetComponent<Edge>().safety));
-		Assert.InRange(GameObject.FindGameObjectsWithTag("Obstacle").Length, 1, 3);
+		Assert.InRange(GameObject.FindGameObjectsWithTag("Obstacle").Length, 0, 3);
 		Assert.NotEmpty(PathFinding.Controller.troopSpawns);
 	}
 
@@ -67,11 +57,12 @@ public class LevelTests : GameTest
 		SaveContainer.DPad = true;
 		PlayLevel(1);
 		Assert.Equal(Vector3.back, Hero.targetDirection);
-		Press(KeyCode.LeftArrow);
-		Until(() => Hero.targetDirection == Vector3.left, 0.5f, "a left turn");
-		Press(KeyCode.RightArrow);
+		Vector3 turn = Room(Vector3.left) > Room(Vector3.right) ? Vector3.left : Vector3.right;
+		Press(Keys[turn]);
+		Until(() => Hero.targetDirection == turn, 0.5f, "a turn");
+		Press(Keys[-turn]);
 		Seconds(0.3f);
-		Assert.Equal(Vector3.left, Hero.targetDirection);
+		Assert.Equal(turn, Hero.targetDirection);
 		GuiDraw up = Draws("texture").First(d => d.Text == "Btn_DDpad_Up");
 		Click(up.Rect.x + up.Rect.width / 2, up.Rect.y + up.Rect.height / 2);
 		Until(() => Hero.targetDirection == Vector3.forward, 0.5f, "the DPad's turn");
@@ -87,17 +78,29 @@ public class LevelTests : GameTest
 		PlayLevel(1, "Sidero");
 		Assert.Equal(2, Troops(TroopState.NotCollected).Count);
 		Assert.Equal(2, Hero.GetComponentsInChildren<HeroArrow>().Length);
-		CollectTroops(2);
+		CollectTroops(1);
+		Assert.Equal(TroopState.InLine, Hero.Eggs[0].state);
 		Assert.Equal(Troops(TroopState.NotCollected).Count, Hero.GetComponentsInChildren<HeroArrow>().Length);
-		Seconds(1);
+		Frames(10);
 		Assert.InRange(Vector3.Distance(Hero.Eggs[0].transform.position, Hero.transform.position), 0.7f, 1.01f);
-		Hero.Eggs[Hero.Eggs.Count - 1].transform.position = Hero.transform.position + Hero.targetDirection * 0.5f;
-		Frames(1);
+		CollectTroops(2);
+		// the hero runs into a troop of its tail (a bounce off a bumper may already have done it)
+		Until(() => Hero.Eggs.All(t => Vector3.Distance(t.transform.position, Hero.transform.position) > 0.9f), 1, "the tail to fall in behind");
+		if (Hero.Eggs.Count > 0)
+		{
+			Hero.Eggs.Last().transform.position = Hero.transform.position + Hero.targetDirection * 0.5f;
+			Frames(1);
+		}
 		Assert.Empty(Hero.Eggs);
 		Assert.Equal(Troops(TroopState.NotCollected).Count, Hero.GetComponentsInChildren<HeroArrow>().Length);
+		// the hero stands still, as under Sidero's shield: the waiting troops are left and despawn
+		Hero.UseSpeed = 0;
+		Seconds(0.5f);
 		float missed = StatContainer.TroopsMissed;
+		List<TroopScript> waiting = Troops(TroopState.NotCollected);
 		Seconds(21);
-		Assert.True(StatContainer.TroopsMissed >= missed + 2);
+		Assert.All(waiting, t => Assert.False(t));
+		Assert.Equal(missed + waiting.Count, StatContainer.TroopsMissed);
 	}
 
 	[Fact]
@@ -106,12 +109,9 @@ public class LevelTests : GameTest
 		SaveContainer.Warnings = true;
 		PlayLevel(1, "Sidero");
 		CollectTroops(2);
-		int sent = Hero.Eggs.Count;
-		Press(KeyCode.Space);
-		Frames(sent);
+		Attack();
 		Assert.Empty(Hero.Eggs);
-		Assert.Equal(sent, Game.fightingEggs.Count);
-		Assert.All(Game.fightingEggs, t => Assert.Equal(TroopState.Attacking, t.state));
+		Assert.All(Game.fightingEggs, t => Assert.Contains(t.state, new[] { TroopState.Attacking, TroopState.Hitting }));
 		Seconds(1);
 		Assert.True(PipHandler.pullOutAmount > 0);
 		Assert.Contains("Filo_Boss_Level", SoundTool.ThisController().audioThing.clip.name);

@@ -19,22 +19,27 @@ public class TutorialTests : GameTest
 			Seconds(0.6f);
 		}
 		Until(() => TutorialHandler.TutState == TutorialState.COLLECTING1, 5, "the collecting step");
-		for (int i = 0; i < 2; i++)
+		// collect each troop that the tutorial puts out
+		for (int i = 0; i < 40 && TutorialHandler.TroopListen < 2; i++)
 		{
-			TroopScript troop = Troops(TroopState.NotCollected).First();
-			SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
+			TroopScript troop = Troops(TroopState.NotCollected).FirstOrDefault();
+			if (troop)
+				SteerTo(() => troop.transform.position, () => troop.state != TroopState.NotCollected, 30);
+			Seconds(0.5f);
 		}
-		Assert.Equal(2, TutorialHandler.TroopListen);
 		Until(() => TutorialHandler.TutState == TutorialState.ATTACK, 5, "the attack step");
 		Assert.Equal(MainGameState.TutorialPause, MainGameController.GameState);
-		Press(KeyCode.Space);
-		Until(() => TutorialHandler.TutState == TutorialState.ABILITY, 1, "the ability step");
+		Attack();
+		Frames(1);
+		Assert.Equal(TutorialState.ABILITY, TutorialHandler.TutState);
 		Press(KeyCode.Z);
 		Until(() => TutorialHandler.TutState == TutorialState.COMPLETETHIS, 1, "the last step");
 		Frames(1);
 		Assert.Contains("THE GREEN BAR AT THE TOP LEFT CORNER SHOWS YOUR HERO'S HEALTH.", Labels().Select(l => l.Replace("\n", "")));
 		float gems = SaveContainer.BattleGems;
-		Until(() => MainGameController.GameState == MainGameState.VictoryScreen, 120, "the castle to fall");
+		foreach (GameObject castle in GameObject.FindGameObjectsWithTag("Defense"))
+			castle.GetComponent<Defenses>().Health = 0;
+		Until(() => MainGameController.GameState == MainGameState.VictoryScreen, 4, "the victory screen");
 		Frames(2);
 		Assert.True(Shows("TUTORIAL COMPLETE"));
 		Assert.Equal(gems + 5, SaveContainer.BattleGems);

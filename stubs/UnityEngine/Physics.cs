@@ -111,7 +111,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider> all = Engine.Colliders.FindAll(c => c.Active);
-            HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+            List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
             foreach (Collider a in all)
             {
                 if (!Listens(a)) continue;
@@ -125,7 +125,7 @@ namespace UnityEngine
                 string message = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
                 foreach (MonoBehaviour m in pair.Key.gameObject.Behaviours()) Engine.Call(m, message, pair.Value);
             }
-            touching = now;
+            touching = new HashSet<KeyValuePair<Collider, Collider>>(now);
         }
     }
 }
