@@ -52,11 +52,11 @@ static class Program
         for (int i = 0; i < frames && !Engine.QuitRequested; i++) Step();
     }
 
+    // presses for one frame and lets go the next; the game answers a click over the frames that follow
     static void Click(float x, float y)
     {
         Engine.HoldMouse(x, y);
-        Step();
-        Step();
+        for (int i = 0; i < 6 && !Engine.QuitRequested; i++) Step();
     }
 
     static void Step()
@@ -79,7 +79,9 @@ static class Program
         for (int i = 0; i < draws.Count; i++)
         {
             GuiDraw draw = draws[i];
-            if (i + 1 < draws.Count && draw.Kind == "label" && draws[i + 1].Kind == "label" && draws[i + 1].Text == draw.Text && draws[i + 1].Depth == draw.Depth) continue;
+            GuiDraw next = i + 1 < draws.Count ? draws[i + 1] : draw;
+            if (i + 1 < draws.Count && draw.Kind == "label" && next.Kind == "label" && next.Text == draw.Text && next.Depth == draw.Depth
+                && Math.Abs(next.Rect.x - draw.Rect.x) <= 2 && Math.Abs(next.Rect.y - draw.Rect.y) <= 2) continue;
             s.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0,5} {1,-8} {2,-24} {3}", draw.Depth, draw.Kind, draw.Rect, draw.Text.Replace("\n", " / ")));
         }
         if (Application.loadedLevelName == "MainGame") Map(s);
