@@ -8,7 +8,8 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name = string.Empty;
+        string objectName = string.Empty;
+        public virtual string name { get { return objectName; } set { objectName = value; } }
         internal bool destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -111,6 +112,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public Renderer renderer { get { return gameObject.renderer; } }
