@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -39,7 +38,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("GameObject") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -233,11 +231,7 @@ namespace UnityEngine
             resumeAt = w != null ? Time.time + w.seconds : 0f;
         }
 
-        internal bool Ready()
-        {
-            Coroutine inner = routine.Current as Coroutine;
-            return frame < Time.frameCount && Time.time >= resumeAt && (inner == null || inner.done);
-        }
+        internal bool Ready() { return frame < Time.frameCount && Time.time >= resumeAt; }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
