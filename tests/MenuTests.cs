@@ -157,6 +157,17 @@ public class MenuTests : GameTest
 		Load("MainMenu");
 		Assert.Contains("Play Lv 20", Labels());
 		Assert.False(SaveContainer.GetBoolValue("StoneBelly", "unlocked"));
+		SaveContainer.SetBoolValue("Sapper", "introwatch", true);
+		Click("Play Lv 20");
+		Until(() => MainGameController.GameState == MainGameState.InMotion, 4, "the level to start");
+		foreach (GameObject defense in GameObject.FindGameObjectsWithTag("Defense"))
+			defense.GetComponent<Defenses>().Health = 0;
+		Until(() => MainGameController.GameState == MainGameState.VictoryScreen, 4, "the victory screen");
+		Frames(2);
+		Click("Next Level");
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Contains("Demo Completed!", Labels());
+		Assert.Equal(20f, SaveContainer.PlayLevel);
 	}
 
 	[Fact]
