@@ -30,14 +30,6 @@ namespace UnityEngine
             Vector3 closest = new Vector3(Mathf.Clamp(s.x, c.x - h.x, c.x + h.x), Mathf.Clamp(s.y, c.y - h.y, c.y + h.y), Mathf.Clamp(s.z, c.z - h.z, c.z + h.z));
             return (closest - s).sqrMagnitude < r * r;
         }
-
-        internal bool Overlaps(Collider other)
-        {
-            Vector3 c, h;
-            float r;
-            other.Shape(out c, out h, out r);
-            return Overlaps(c, h, r);
-        }
     }
 
     public class BoxCollider : Collider
@@ -115,8 +107,11 @@ namespace UnityEngine
             foreach (Collider a in all)
             {
                 if (!Listens(a)) continue;
+                Vector3 center, half;
+                float radius;
+                a.Shape(out center, out half, out radius);
                 foreach (Collider b in all)
-                    if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && a.Overlaps(b))
+                    if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && b.Overlaps(center, half, radius))
                         now.Add(new KeyValuePair<Collider, Collider>(a, b));
             }
             foreach (KeyValuePair<Collider, Collider> pair in now)
