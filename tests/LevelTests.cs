@@ -104,6 +104,21 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void AHeroWithNoTailGapKeepsItsWholeTailThroughATurn()
+	{
+		PlayLevel(1, "NekRow");
+		Press(Keys[Room(Vector3.left) > Room(Vector3.right) ? Vector3.left : Vector3.right]);
+		Press(KeyCode.Z);
+		Until(() => Hero.Eggs.Count == 3, 2, "three wights in the tail");
+		Until(() => Hero.Eggs.All(t => Vector3.Distance(t.transform.position, Hero.transform.position) > 0.9f), 1, "the tail to fall in behind");
+		Vector3 turn = Room(Vector3.forward) > Room(Vector3.back) ? Vector3.forward : Vector3.back;
+		Press(Keys[turn]);
+		Until(() => Hero.targetDirection == turn, 0.5f, "a turn");
+		Seconds(0.5f);
+		Assert.Equal(3, Hero.Eggs.Count);
+	}
+
+	[Fact]
 	public void SentTroopsPathToTheDefensesAndHitThemWhileTowersShootBack()
 	{
 		SaveContainer.Warnings = true;

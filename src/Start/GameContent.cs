@@ -161,7 +161,7 @@ public static partial class GameStart
 		script.projectile = weapon;
 		script.Priority = priority;
 		script.pickUpSound = AssetController._Collect_Troop_Generic;
-		Sphere(troop, 0.4f);
+		Sphere(troop, 0.25f);
 		Model(troop);
 		return troop;
 	}
