@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +33,8 @@ public class LevelTests : GameTest
 		Assert.All(GameObject.FindGameObjectsWithTag("Edge"), e => Assert.False(e.GetComponent<Edge>().safety));
 		Assert.InRange(GameObject.FindGameObjectsWithTag("Obstacle").Length, 0, 3);
 		Assert.NotEmpty(PathFinding.Controller.troopSpawns);
+		List<GameObject> mapObjects = (List<GameObject>)typeof(LevelGenerator).GetField("MapObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelGenerator.ThisController);
+		Assert.Equal(4, mapObjects.Count(g => g.GetComponent<IslandsChoice>()));
 	}
 
 	[Fact]

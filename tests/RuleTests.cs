@@ -68,7 +68,7 @@ public class RuleTests : GameTest
 			Rotations = new List<ListOfLists> {
 				new ListOfLists { Values = new List<LevelAdditionValues> { LevelAdditionValues.Archer, LevelAdditionValues.Fancy } },
 				new ListOfLists { Values = new List<LevelAdditionValues> { LevelAdditionValues.Castle, LevelAdditionValues.SmallObstacle } } },
-			PerRotation = 1, MaxArchers = 2, MaxCastles = 2, MaxFancy = 1, MaxSmallObstacles = 1, MinEmptyFloorCount = 0,
+			PerRotation = 1, EnableArcherToCannonConversion = false, LevelToBeginArcherToCannonConversion = 1, LevelToEndArcherToCannonConversion = 1, MaxArchers = 2, MaxCastles = 2, MaxFancy = 1, MaxSmallObstacles = 1, MinEmptyFloorCount = 0,
 			TowerStrengthThresholds = new List<int> { 1 },
 			CurrentTroopSpawnPeriod = 4, MinTroopSpawnPeriod = 0.05f, MaxTroopSpawnPeriod = 0, TroopSpawnPeriodIncreasePerLevel = 1 };
 		LevelNodeInfo first = rules.GenerateInformation(1);
@@ -76,6 +76,10 @@ public class RuleTests : GameTest
 		Assert.Equal(0.1f, Game.eggDelay);
 		LevelNodeInfo later = rules.GenerateInformation(9);
 		Assert.Equal(new[] { 2, 2, 1, 1 }, new[] { later.CastlesAndStrength.Count, later.ArchersAndStrength.Count, later.Fancy, later.SmallObstacles });
+		LevelNode spawning = new LevelNode { MinTroopSpawnPeriod = 1, MaxTroopSpawnPeriod = 9, TroopSpawnPeriodIncreasePerLevel = 1 };
+		spawning.SetTroopSpawnPeriod(2);
+		spawning.SetTroopSpawnPeriod(3);
+		Assert.Equal(6f, Game.eggDelay);
 	}
 
 	// a path-finding grid of 6x6 cells in a row: empty floor, or a gap where a node is null

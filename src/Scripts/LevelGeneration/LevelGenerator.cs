@@ -797,24 +797,28 @@ public class LevelGenerator : MonoBehaviour
         int islandDisplacment = 6;
 
         GameObject islandClone = (GameObject)Instantiate(island, new Vector3(PathFinding.bottomLeft.x - islandDisplacment, Random.Range(0, 4), PathFinding.bottomLeft.y + Random.Range(0, PathFinding.height)), Quaternion.identity);
+        MapObjects.Add(islandClone);
         for (int i = 0; i < islandClone.transform.childCount; i++)
         { // Randomize grasses for those levels that you are currently on.
             islandClone.transform.GetChild(i).renderer.material = chunkTextures[(int)Mathf.Floor((SaveContainer.PlayLevel / 5) % grassTextures.Count)];
         }
 
         islandClone = (GameObject)Instantiate(island, new Vector3(PathFinding.bottomLeft.x + PathFinding.width + islandDisplacment, Random.Range(0, 4), PathFinding.bottomLeft.y + Random.Range(0, PathFinding.height)), Quaternion.identity);
+        MapObjects.Add(islandClone);
         for (int i = 0; i < islandClone.transform.childCount; i++)
         {
             islandClone.transform.GetChild(i).renderer.material = chunkTextures[(int)Mathf.Floor((SaveContainer.PlayLevel / 5) % grassTextures.Count)];
         }
 
         islandClone = (GameObject)Instantiate(island, new Vector3(PathFinding.bottomLeft.x + Random.Range(0, PathFinding.width), -islandDisplacment - Random.Range(0, 4), PathFinding.bottomLeft.y - islandDisplacment), Quaternion.identity);
+        MapObjects.Add(islandClone);
         for (int i = 0; i < islandClone.transform.childCount; i++)
         {
             islandClone.transform.GetChild(i).renderer.material = chunkTextures[(int)Mathf.Floor((SaveContainer.PlayLevel / 5) % grassTextures.Count)];
         }
 
         islandClone = (GameObject)Instantiate(island, new Vector3(PathFinding.bottomLeft.x + Random.Range(0, PathFinding.width), Random.Range(0, 4), PathFinding.bottomLeft.y + islandDisplacment + PathFinding.height), Quaternion.identity);
+        MapObjects.Add(islandClone);
         for (int i = 0; i < islandClone.transform.childCount; i++)
         {
             islandClone.transform.GetChild(i).renderer.material = chunkTextures[(int)Mathf.Floor((SaveContainer.PlayLevel / 5) % grassTextures.Count)];

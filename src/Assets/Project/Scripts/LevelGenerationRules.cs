@@ -50,8 +50,8 @@ public class LevelNode {
 
     public void SetTroopSpawnPeriod (int levelNum) {
         float delay = CurrentTroopSpawnPeriod + (levelNum - 1) * TroopSpawnPeriodIncreasePerLevel;
-        CurrentTroopSpawnPeriod = Mathf.Clamp(delay, MinTroopSpawnPeriod, MaxTroopSpawnPeriod);
-        MainGameController.Controller.eggDelay = CurrentTroopSpawnPeriod;
+        delay = Mathf.Clamp(delay, MinTroopSpawnPeriod, MaxTroopSpawnPeriod);
+        MainGameController.Controller.eggDelay = delay;
     }
 
     public void EnforceValidArcherToCannonConversion () {
@@ -233,7 +233,8 @@ public class LevelNode {
         SetTroopSpawnPeriod(levelNum);
 
         EnforceValidArcherToCannonConversion();
-        ConvertArchersToCannons(levelNum, information);
+        if (EnableArcherToCannonConversion)
+            ConvertArchersToCannons(levelNum, information);
 
         return information;
     }
