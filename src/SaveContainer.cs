@@ -228,6 +228,8 @@ public class SaveContainer : MonoBehaviour
         ThisController()._DeepestLevel = null;
         ThisController()._ZoomLevel = null;
         ThisController()._ZoomOnAttack = null;
+        ThisController()._DPad = null;
+        ThisController()._Warnings = null;
         TutorialHandler.ClearAll();
         PlayerPrefs.DeleteAll();
     }
@@ -240,6 +242,8 @@ public class SaveContainer : MonoBehaviour
         ThisController()._DeepestLevel = null;
         ThisController()._ZoomLevel = null;
         ThisController()._ZoomOnAttack = null;
+        ThisController()._DPad = null;
+        ThisController()._Warnings = null;
         TutorialHandler.ClearAll();
     }
 }

@@ -15,11 +15,16 @@ public class RuleTests : GameTest
 		Assert.True(SaveContainer.GetBoolValue("Tortuga", "unlocked", false, "CHARACTERS", "|TORTUGA|"));
 		Assert.False(SaveContainer.GetBoolValue("Sidero", "unlocked", false, "CHARACTERS", "|SIDERO|"));
 		SaveContainer.BattleGems = 3;
+		SaveContainer.DPad = true;
 		SaveContainer.SetProfile("Second");
 		Assert.Equal(42f, SaveContainer.BattleGems);
+		Assert.False(SaveContainer.DPad);
 		SaveContainer.BattleGems = 9;
 		SaveContainer.SetProfile("Default");
 		Assert.Equal(3f, SaveContainer.BattleGems);
+		Assert.True(SaveContainer.DPad);
+		SaveContainer.Clear();
+		Assert.False(SaveContainer.DPad);
 	}
 
 	[Fact]
