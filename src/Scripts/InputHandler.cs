@@ -123,7 +123,7 @@ public class InputHandler : MonoBehaviour {
                 return false;
             }
             float changeX = xTouch - temp.xMin;
-            float changeY = yTouch - temp.yMin;
+            float changeY = temp.yMax - yTouch;
             Texture2D buttonTexture = button.TextureToDraw;
             float percentX = changeX / (float)temp.width;
             float percentY = changeY / (float)temp.height;
