@@ -149,6 +149,8 @@ public class LevelTests : GameTest
 		PlayLevel(1);
 		Defenses tower = Defenses().First(d => !d.isCastle && d.projectile);
 		tower.Health = 0;
+		// a slow frame: one more fixed step before the frame's own
+		typeof(Defenses).GetMethod("FixedUpdate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tower, null);
 		Frames(2);
 		Assert.False(tower);
 		GameObject gem = GameObject.FindGameObjectsWithTag("Bonus").Single();
@@ -220,6 +222,7 @@ public class LevelTests : GameTest
 		Assert.Equal(MainGameState.InMotion, MainGameController.GameState);
 		Press(KeyCode.Escape);
 		Frames(2);
+		Assert.Single(Draws("texture"), d => d.Text == "Btn_DDpad_Up");
 		Click("Main Menu");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}

@@ -981,6 +981,7 @@ public class MainGameController : MonoBehaviour {
 
 		if(trueForOn)
 		{
+			Draws = FoilDraw.ClearDraws(Draws, string.Empty, "DPad");
 			CreateDPadButtons();
 			
 			abilitySpot = new Rect(842,460,PlayHeroData.MainGameActiveEnabled.width*1.2f,PlayHeroData.MainGameActiveEnabled.height*1.2f);

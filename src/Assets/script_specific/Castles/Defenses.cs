@@ -250,6 +250,7 @@ public class Defenses : MonoBehaviour
 	
 	void Die ()
 	{
+		enabled = false;
 		if (Rubble)
 		{
 			Instantiate(Rubble, transform.position, Quaternion.Euler(transform.eulerAngles));
