@@ -161,11 +161,12 @@ public class RuleTests : GameTest
 			Assert.Equal(key.Key, InputHandler.InDirection);
 			Frames(1);
 		}
-		// only the left button's upper half is solid
+		GuiDraw left = Draws("texture").First(d => d.Text == "Btn_DDpad_Left");
+		// a left button whose upper half alone is solid; the next test has the shared texture back
+		AssetController.Btn_DDpad_Left = new Texture2D(100, 100);
 		for (int x = 0; x < 100; x++)
 			for (int y = 0; y < 50; y++)
 				AssetController.Btn_DDpad_Left.SetPixel(x, y, new Color(0, 0, 0, 0));
-		GuiDraw left = Draws("texture").First(d => d.Text == "Btn_DDpad_Left");
 		Engine.HoldMouse(left.Rect.x + 50, left.Rect.y + 20);
 		Until(() => InputHandler.InDirection == Vector3.left, 0.1f, "the DPad's direction");
 		Press(KeyCode.Escape);
