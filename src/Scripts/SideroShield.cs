@@ -17,10 +17,10 @@ public class SideroShield : MonoBehaviour {
 		return SideroRef.IsDead;
 	}
 	void Update () {
-		bool isu = MainGameController.GameState == MainGameState.VictoryPan;
-		bool isd = MainGameController.GameState == MainGameState.DefeatPan;
-		bool isv = IsSideroDead() || isu || isd;
-		if (isv) {
+		bool isVictoryPan = MainGameController.GameState == MainGameState.VictoryPan;
+		bool isDefeatPan = MainGameController.GameState == MainGameState.DefeatPan;
+		bool shouldVanish = IsSideroDead() || isVictoryPan || isDefeatPan;
+		if (shouldVanish) {
 			TroopScript.ImmuneToBullets = false;
 			if (SideroRef != null) {
 				SideroRef.BounceProtect = false;

@@ -796,8 +796,8 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 240, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 240, 60, 32), "+" + hero.ActiveScalingValue, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string healthAmt = (hero.ActiveBaseValue + hero.ActiveScalingValue * (int)currentLevel) + " " + hero.ActiveUpgradeTag;
-				Draws.Add(FoilDraw.Label(new Rect(530, 240, 60, 32), healthAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
+				string activeAmt = (hero.ActiveBaseValue + hero.ActiveScalingValue * (int)currentLevel) + " " + hero.ActiveUpgradeTag;
+				Draws.Add(FoilDraw.Label(new Rect(530, 240, 60, 32), activeAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				
 				Draws.Add(FoilDraw.Label(new Rect(530, 390, 200, 50), hero.PassiveName, new Color(0.28235295f, 0.18039216f, 0.19215687f), true, "WorkshopTroop", new Vector2(), -3, false, 20));
 				Draws.Add(FoilDraw.Label(new Rect(480, 490, 300, 50), hero.PassiveExplanation, Color.black, true, "WorkshopTroop", new Vector2(), -3, false, 14, AssetController.soupofjustice, true));
@@ -810,13 +810,13 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 440, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 440, 60, 32), "+" + hero.PassiveScalingValue, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string SpeedAmt = (hero.PassiveBaseValue + hero.PassiveScalingValue * (int)currentLevel) + " " + hero.PassiveUpgradeTag;
-				Draws.Add(FoilDraw.Label(new Rect(530, 440, 60, 32), SpeedAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
-				Rect adjustedTroopPosition = new Rect(140+(512-hero.Portrait.width)*.56f*.75f,
+				string passiveAmt = (hero.PassiveBaseValue + hero.PassiveScalingValue * (int)currentLevel) + " " + hero.PassiveUpgradeTag;
+				Draws.Add(FoilDraw.Label(new Rect(530, 440, 60, 32), passiveAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
+				Rect adjustedHeroPosition = new Rect(140+(512-hero.Portrait.width)*.56f*.75f,
 				                                      230+(512-hero.Portrait.height)*.56f*.75f,
 				                                      hero.Portrait.width*.75f,
 				                                      hero.Portrait.height*.75f);
-				Draws.Add(FoilDraw.Texture(adjustedTroopPosition, hero.Portrait, true, "WorkshopTroop", new Vector2(), -3));
+				Draws.Add(FoilDraw.Texture(adjustedHeroPosition, hero.Portrait, true, "WorkshopTroop", new Vector2(), -3));
 				if (currentLevel < 3)
 				{
 					Draws.Add(FoilDraw.Texture(new Vector2(260, 80), AssetController.Img_UnitLevel_StarBG, true, "WorkshopTroop", new Vector2(), -3));

@@ -125,13 +125,13 @@ public class LevelGenerator : MonoBehaviour
             new Vector2(0, -1)));
 
         // Throw in some lobby extentions so the map isn't compact
-        LevelNodeInfo poundedSandData = Rules.OpenStyleMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
-        int fDefs    = poundedSandData.Fancy;
-        List<int> aDefs = poundedSandData.ArchersAndStrength;
-        List<int> cDefs = poundedSandData.CannonsAndStrength;
-        List<int> kDefs = poundedSandData.CastlesAndStrength;
-        int countSmObstacle = poundedSandData.SmallObstacles;
-        int countLgObstacle = poundedSandData.LargeObstacles;
+        LevelNodeInfo levelInfo = Rules.OpenStyleMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
+        int fDefs    = levelInfo.Fancy;
+        List<int> aDefs = levelInfo.ArchersAndStrength;
+        List<int> cDefs = levelInfo.CannonsAndStrength;
+        List<int> kDefs = levelInfo.CastlesAndStrength;
+        int countSmObstacle = levelInfo.SmallObstacles;
+        int countLgObstacle = levelInfo.LargeObstacles;
 
         // handle starting empty spaces
         int initEmptyCountMin = Rules.OpenStyleMapRules.InitEmptyFloorCountMin; // start to allow empty spaces from this number
@@ -156,25 +156,25 @@ public class LevelGenerator : MonoBehaviour
         int totalDefences = fDefs + aDefs.Count + cDefs.Count + kDefs.Count;
 
         // handle the list of placeable requested items that aren't 'floor'
-        List<PlacementType> typesZto_Place = new List<PlacementType>();
+        List<PlacementType> typesToPlace = new List<PlacementType>();
 
         // add them for all fancy arrow towers which form up the first blob of the map
         for (int i = 0; i < fDefs; i++)
         {
-            typesZto_Place.Add(PlacementType.EmptyFloor);
+            typesToPlace.Add(PlacementType.EmptyFloor);
         }
 
         for (int i = 0; i < aDefs.Count; i++)
         {
-            typesZto_Place.Add(PlacementType.ArrowTower);
+            typesToPlace.Add(PlacementType.ArrowTower);
         }
         for (int i = 0; i < cDefs.Count; i++)
         {
-            typesZto_Place.Add(PlacementType.Cannon);
+            typesToPlace.Add(PlacementType.Cannon);
         }
         for (int i = 0; i < kDefs.Count; i++)
         {
-            typesZto_Place.Add(PlacementType.Castle);
+            typesToPlace.Add(PlacementType.Castle);
         }
 
         // reshuffle the list to randomize the output
@@ -182,9 +182,9 @@ public class LevelGenerator : MonoBehaviour
         for (int i = 0; i < totalDefences; i++)
         {
             int newLocation = Random.Range(shuffleFrom, totalDefences - 1);
-            PlacementType currentHolding = typesZto_Place[newLocation];
-            typesZto_Place[newLocation] = typesZto_Place[i];
-            typesZto_Place[i] = currentHolding;
+            PlacementType currentHolding = typesToPlace[newLocation];
+            typesToPlace[newLocation] = typesToPlace[i];
+            typesToPlace[i] = currentHolding;
         }
 
         // handle the actual placing process
@@ -193,11 +193,11 @@ public class LevelGenerator : MonoBehaviour
         int kNodeIndex = 0;
         for (int i = 0; i < totalDefences; i++)
         {
-            if (typesZto_Place[i] == PlacementType.EmptyFloor)
+            if (typesToPlace[i] == PlacementType.EmptyFloor)
             {
                 SetUpNodes.Add(CreateNextNode(NodeType.Empty, 4, 1, true));
             }
-            else if (typesZto_Place[i] == PlacementType.ArrowTower)
+            else if (typesToPlace[i] == PlacementType.ArrowTower)
             {
                 SetUpNodes.Add(CreateNextNode(NodeType.Defensive, 4, 1, true, 
                     ls(NodeType.PlayerSpace, NodeType.Lobby, NodeType.Defensive, NodeType.Castle),
@@ -208,7 +208,7 @@ public class LevelGenerator : MonoBehaviour
                     aDefs[aNodeIndex]));
                 aNodeIndex++;
             }
-            else if (typesZto_Place[i] == PlacementType.Cannon)
+            else if (typesToPlace[i] == PlacementType.Cannon)
             {
                 SetUpNodes.Add(CreateNextNode(NodeType.Defensive, 4, 1, true,
                     ls(NodeType.PlayerSpace, NodeType.Lobby, NodeType.Defensive, NodeType.Castle),
@@ -219,7 +219,7 @@ public class LevelGenerator : MonoBehaviour
                     cDefs[cNodeIndex]));
                 cNodeIndex++;
             }
-            else if (typesZto_Place[i] == PlacementType.Castle)
+            else if (typesToPlace[i] == PlacementType.Castle)
             {
                 SetUpNodes.Add(CreateNextNode(NodeType.Castle, 4, 1, true,
                     ls(NodeType.PlayerSpace, NodeType.Castle),
@@ -257,13 +257,13 @@ public class LevelGenerator : MonoBehaviour
         //place required graspable points at the top of the starting map
         SetUpNodes.Add(CreateNextNode(NodeType.PlayerSpace, 4, 1, false, null, null, false, Towers.None, new Vector2(0, -1)));
 
-        LevelNodeInfo plasticSandData = Rules.SimpleMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
-        int fDefs = plasticSandData.Fancy;
-        List<int> aDefs = plasticSandData.ArchersAndStrength;
-        List<int> cDefs = plasticSandData.CannonsAndStrength;
-        List<int> kDefs = plasticSandData.CastlesAndStrength;
-        int countSmObstacle = plasticSandData.SmallObstacles;
-        int countLgObstacle = plasticSandData.LargeObstacles;
+        LevelNodeInfo levelInfo = Rules.SimpleMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
+        int fDefs = levelInfo.Fancy;
+        List<int> aDefs = levelInfo.ArchersAndStrength;
+        List<int> cDefs = levelInfo.CannonsAndStrength;
+        List<int> kDefs = levelInfo.CastlesAndStrength;
+        int countSmObstacle = levelInfo.SmallObstacles;
+        int countLgObstacle = levelInfo.LargeObstacles;
 
         // add a few castles
         for (int i = 0; i < fDefs + 2; i++)
@@ -358,13 +358,13 @@ public class LevelGenerator : MonoBehaviour
     private void GenerateDonut()
     {
         // Calculate how many of each thing you want to place
-        LevelNodeInfo metalSandData = Rules.DonutMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
-        int fDefs = metalSandData.Fancy + 1;
-        List<int> aDefs = metalSandData.ArchersAndStrength;
-        List<int> cDefs = metalSandData.CannonsAndStrength;
-        List<int> kDefs = metalSandData.CastlesAndStrength;
-        int countSmObstacle = metalSandData.SmallObstacles;
-        int countLgObstacle = metalSandData.LargeObstacles;
+        LevelNodeInfo levelInfo = Rules.DonutMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
+        int fDefs = levelInfo.Fancy + 1;
+        List<int> aDefs = levelInfo.ArchersAndStrength;
+        List<int> cDefs = levelInfo.CannonsAndStrength;
+        List<int> kDefs = levelInfo.CastlesAndStrength;
+        int countSmObstacle = levelInfo.SmallObstacles;
+        int countLgObstacle = levelInfo.LargeObstacles;
 
         // place beginning little donut nodes
         for (int i = 0; i < fDefs; i++)
@@ -531,12 +531,12 @@ public class LevelGenerator : MonoBehaviour
         }
         Vector2 direction = directionList[Random.Range(0, 4)];
 
-        LevelNodeInfo woodySandData = Rules.ProngMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
-        int fDefs = woodySandData.Fancy;
-        List<int> aDefs = woodySandData.ArchersAndStrength;
-        List<int> kDefs = woodySandData.CastlesAndStrength;
-        int countSmObstacle = woodySandData.SmallObstacles;
-        int countLgObstacle = woodySandData.LargeObstacles;
+        LevelNodeInfo levelInfo = Rules.ProngMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
+        int fDefs = levelInfo.Fancy;
+        List<int> aDefs = levelInfo.ArchersAndStrength;
+        List<int> kDefs = levelInfo.CastlesAndStrength;
+        int countSmObstacle = levelInfo.SmallObstacles;
+        int countLgObstacle = levelInfo.LargeObstacles;
 
         int fieldCount = kDefs.Count + fDefs;
 
@@ -553,12 +553,12 @@ public class LevelGenerator : MonoBehaviour
         List<int> locationsOfCastle = new List<int>();
         while (locationsOfCastle.Count < kDefs.Count)
         {
-            int andMix = Random.Range(0, fieldCount);
-            while (locationsOfCastle.Contains(andMix))
+            int castleLocation = Random.Range(0, fieldCount);
+            while (locationsOfCastle.Contains(castleLocation))
             {
-                andMix = Random.Range(0, fieldCount);
+                castleLocation = Random.Range(0, fieldCount);
             }
-            locationsOfCastle.Add(andMix);
+            locationsOfCastle.Add(castleLocation);
         }
         int indexModifier = 0;
         for (int i = 0; i < fieldCount; i++)
@@ -566,7 +566,7 @@ public class LevelGenerator : MonoBehaviour
             bool direc = Random.Range(0, 2) == 0;
             Vector2 swizzler = new Vector2(direction.x == 0 ? ((direc) ? -1 : 1) : 0, direction.y == 0 ? ((direc) ? -1 : 1) : 0);
             int acolamount = Mathf.CeilToInt((aDefs.Count) / ((float)kDefs.Count) + 1);
-            int writeMode = 0;
+            int acolIndex = 0;
             // place archers before kings
             for (int p = 1; p < acolamount + 1; p++)
             {
@@ -592,8 +592,8 @@ public class LevelGenerator : MonoBehaviour
                     {
                         location.nodeType = NodeType.Defensive;
                         location.containedTowers = Towers.OneArrow;
-                        location.Strength = miniAcolsList[writeMode];
-                        writeMode++;
+                        location.Strength = miniAcolsList[acolIndex];
+                        acolIndex++;
                     }
                 }
                 SetUpNodes.Add(location);
@@ -608,22 +608,22 @@ public class LevelGenerator : MonoBehaviour
         // setup nodes at center of map
         SetUpNodes.Add(CreateNextNode(NodeType.PlayerSpace, 2, 1, false, ls(NodeType.Defensive, NodeType.Castle)));
 
-        PathNode nanoCornerSetup = CreateNextNode(NodeType.PlayerSpace, 4, 1, false, ls(NodeType.Defensive, NodeType.Castle), null, true);
-        SetUpNodes.Add(nanoCornerSetup);
+        PathNode playerNode = CreateNextNode(NodeType.PlayerSpace, 4, 1, false, ls(NodeType.Defensive, NodeType.Castle), null, true);
+        SetUpNodes.Add(playerNode);
 
-        playerSpace = new Vector3(nanoCornerSetup.location.x * 6 + 3, 0, nanoCornerSetup.location.y * 6 + 5);
+        playerSpace = new Vector3(playerNode.location.x * 6 + 3, 0, playerNode.location.y * 6 + 5);
 
-        SetLobbies(nanoCornerSetup.location);
+        SetLobbies(playerNode.location);
         PlaceObstacles(countSmObstacle, countLgObstacle);
     }
 
     private void GenerateStronghold()
     {
-        LevelNodeInfo titaniumSandData = Rules.StrongholdMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
-        List<int> aDefs = titaniumSandData.ArchersAndStrength;
-        List<int> kDefs = titaniumSandData.CastlesAndStrength;
-        int countSmObstacle = titaniumSandData.SmallObstacles;
-        int countLgObstacle = titaniumSandData.LargeObstacles;
+        LevelNodeInfo levelInfo = Rules.StrongholdMapRules.GenerateInformation((int)SaveContainer.PlayLevel);
+        List<int> aDefs = levelInfo.ArchersAndStrength;
+        List<int> kDefs = levelInfo.CastlesAndStrength;
+        int countSmObstacle = levelInfo.SmallObstacles;
+        int countLgObstacle = levelInfo.LargeObstacles;
         //asssumption: We can have complex defenses and maps, so use that as a full blown source of fear.
 
         // Place a castle in the center of the map. Assert one archer node and the rest cannon nodes.
@@ -1001,22 +1001,22 @@ public class LevelGenerator : MonoBehaviour
     // Generate an edge rotate based off location
     private void GenerateEdge(Vector3 location, Vector2 direction,  GameObject inEdgeType, bool doReplace)
     {
-        Vector3 timbery = Vector3.zero;
+        Vector3 rot = Vector3.zero;
         if (direction.x == 1)
         {
-            timbery.y = 0;
+            rot.y = 0;
         }
         else if (direction.x == -1)
         {
-            timbery.y = 180;
+            rot.y = 180;
         }
         else if (direction.y == 1)
         {
-            timbery.y = 270;
+            rot.y = 270;
         }
         else if (direction.y == -1)
         {
-            timbery.y = 90;
+            rot.y = 90;
         }
 
         // if edge connects diagonally, or straight.
@@ -1026,7 +1026,7 @@ public class LevelGenerator : MonoBehaviour
         // Check if it doesn't collide with something else that started placing an edge
         if (!Physics.CheckSphere(adjLoc, .2f, 256))
         {
-            GameObject tmp = (GameObject)Instantiate(inEdgeType, adjLoc, Quaternion.Euler(timbery));
+            GameObject tmp = (GameObject)Instantiate(inEdgeType, adjLoc, Quaternion.Euler(rot));
             Edge edg = tmp.GetComponent<Edge>();
             edg.doReplace = doReplace;
             MapObjects.Add(tmp);
@@ -1035,7 +1035,7 @@ public class LevelGenerator : MonoBehaviour
         Vector3 adjLocA = location + new Vector3(direction.x * diag + (direction.x == 0 ? 1 : 0), 0, direction.y * diag + (direction.y == 0 ? 1 : 0));
         if (!Physics.CheckSphere(adjLocA, .2f, 256))
         {
-            GameObject tmp = (GameObject)Instantiate(inEdgeType, adjLocA, Quaternion.Euler(timbery));
+            GameObject tmp = (GameObject)Instantiate(inEdgeType, adjLocA, Quaternion.Euler(rot));
             Edge edg = tmp.GetComponent<Edge>();
             edg.doReplace = doReplace;
             MapObjects.Add(tmp);
@@ -1242,9 +1242,9 @@ public class LevelGenerator : MonoBehaviour
         // Attempt to pick a random point 500 times and if nothing comes up return zero vector.
         for (int i = 0; i < 500; i++)
         {
-            PathNode cellCell = PickRandomFromList(SetUpNodes, fromType);
+            PathNode cell = PickRandomFromList(SetUpNodes, fromType);
             Vector3 offsets = new Vector3(radius - .5f + (int)Random.Range(0, 5 - (radius - .5f)), 0, radius - .5f + (int)Random.Range(0, 5 - (radius - .5f)));
-            Vector3 adjLoc = new Vector3(cellCell.location.x * 6, 0, cellCell.location.y * 6);
+            Vector3 adjLoc = new Vector3(cell.location.x * 6, 0, cell.location.y * 6);
             
             // Check if it doesn't collide with something else that
             if (!Physics.CheckSphere(adjLoc + offsets, radius, collider))
@@ -1262,15 +1262,15 @@ public class LevelGenerator : MonoBehaviour
     // Find a random place in the map to place them, based off the general map bearing list.
     private Vector3? FindRandomPositionForObject(PlacementDimensions objDimensions, List<PathNode> list, List<NodeType> fromType = null, int avoid = (1 << 14))
     {
-        PathNode cellCell = PickRandomFromList(SetUpNodes, fromType);
+        PathNode cell = PickRandomFromList(SetUpNodes, fromType);
 
-        if (cellCell == null) return null;
+        if (cell == null) return null;
 
         //for debug purposes, show where the rectangle draws
         if (Debug.isDebugBuild)
         {
             float debugTimer = 10000;
-            Vector3 subC = new Vector3(cellCell.location.x * 6, 0, cellCell.location.y * 6);
+            Vector3 subC = new Vector3(cell.location.x * 6, 0, cell.location.y * 6);
             Vector3 subA = subC + new Vector3(5, 0, 0);
             Vector3 subB = subA + new Vector3(0, 0, 5);
             Vector3 subD = subB + new Vector3(-5, 0, 0);
@@ -1280,7 +1280,7 @@ public class LevelGenerator : MonoBehaviour
             Debug.DrawLine(subD, subC, Color.blue, debugTimer);
         }
 
-        Vector3 baseLocation = new Vector3(cellCell.location.x * 6, 0, cellCell.location.y * 6);
+        Vector3 baseLocation = new Vector3(cell.location.x * 6, 0, cell.location.y * 6);
 
         Vector3 adjustments = Vector3.zero;
         
@@ -1405,17 +1405,17 @@ public class LevelGenerator : MonoBehaviour
     // Searches for the empty cell that lies nearest to the player space.
     private PathNode SearchForSpawnPoints(Vector2 playerLocation) {
         PathNode returnValue = null;
-        float farthestValue = Mathf.Infinity;
+        float nearestDistance = Mathf.Infinity;
 
         foreach (PathNode node in SetUpNodes)
         {
             if (node.nodeType == NodeType.Empty)
             {
                 float distance = Vector2.Distance(node.location, playerLocation);
-                if (distance < farthestValue)
+                if (distance < nearestDistance)
                 {
                     returnValue = node;
-                    farthestValue = distance;
+                    nearestDistance = distance;
                 }
             }
         }

@@ -8,12 +8,12 @@ public class Cannon : Defenses
 	{
         if (!cannonBase)//lazy load
         {
-        	foreach (Transform objy in this.gameObject.GetComponentsInChildren<Transform>())
+        	foreach (Transform child in this.gameObject.GetComponentsInChildren<Transform>())
         	{
-        	    if (objy.GetComponent<Animator>())
+        	    if (child.GetComponent<Animator>())
         	    {
-        	        cannonBase = objy.gameObject;
-        	        anim = objy.GetComponent<Animator>();
+        	        cannonBase = child.gameObject;
+        	        anim = child.GetComponent<Animator>();
         	        break;
         	    }
         	}

@@ -145,7 +145,7 @@ public class NodeFactory : PriorityQueue<NodeFactory.Node>
 			{
 				if (dirtyBit)
 				{
-					WHAT();
+					WarnDirtyAccess();
 				}
 				if (_f == -1)
 				{
@@ -154,7 +154,7 @@ public class NodeFactory : PriorityQueue<NodeFactory.Node>
 				return _f;
 			}
 		}
-		public void WHAT()
+		public void WarnDirtyAccess()
 		{
 			if (ERR++ == 0)
 				Debug.Log("access dirty node");
