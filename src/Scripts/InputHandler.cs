@@ -85,11 +85,10 @@ public class InputHandler : MonoBehaviour {
         bool foundIt = false;
         if(InputHandler.ThisController().inputPoint.Count > 0){
             foreach(Vector2 pointLocation in InputHandler.ThisController().inputPoint){
-                Vector2 vector = pointLocation;
-                if(toCheck.xMin <= vector.x &&
-                  toCheck.xMax >= vector.x &&
-                  toCheck.yMin <= vector.y &&
-                  toCheck.yMax >= vector.y){
+                if(toCheck.xMin <= pointLocation.x &&
+                  toCheck.xMax >= pointLocation.x &&
+                  toCheck.yMin <= pointLocation.y &&
+                  toCheck.yMax >= pointLocation.y){
                     foundIt = true;
                 }
             }
@@ -116,8 +115,8 @@ public class InputHandler : MonoBehaviour {
             float xTouch = touch.x;
             float yTouch = touch.y;
             Rect temp = button.Location;
-            bool inX = xTouch > temp.xMin && xTouch < temp.xMax ? true:false;
-            bool inY = yTouch > temp.yMin && yTouch < temp.yMax ? true:false;
+            bool inX = xTouch > temp.xMin && xTouch < temp.xMax;
+            bool inY = yTouch > temp.yMin && yTouch < temp.yMax;
             bool inBox = inX && inY;
             if(!inBox){
                 return false;
@@ -125,8 +124,8 @@ public class InputHandler : MonoBehaviour {
             float changeX = xTouch - temp.xMin;
             float changeY = temp.yMax - yTouch;
             Texture2D buttonTexture = button.TextureToDraw;
-            float percentX = changeX / (float)temp.width;
-            float percentY = changeY / (float)temp.height;
+            float percentX = changeX / temp.width;
+            float percentY = changeY / temp.height;
             Color pixelColor = buttonTexture.GetPixelBilinear(percentX,percentY);
             bool passed = pixelColor.a > button.buttonDetectionOpacityThreshold;
             return passed;

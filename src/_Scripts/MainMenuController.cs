@@ -701,7 +701,7 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 240, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 240, 60, 32), "+" + troop.HealthPerLevel, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string healthAmt = (troop.Health + troop.HealthPerLevel * (int)currentLevel).ToString();
+				string healthAmt = (troop.Health + troop.HealthPerLevel * currentLevel).ToString();
 				Draws.Add(FoilDraw.Label(new Rect(530, 240, 60, 32), healthAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				Draws.Add(FoilDraw.Label(new Rect(530, 190, 200, 50), "Health", new Color(0.28235295f, 0.18039216f, 0.19215687f), true, "WorkshopTroop", new Vector2(), -3, false, 18));
 				
@@ -714,7 +714,7 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 320, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 320, 60, 32), "+" + troop.SpeedPerLevel, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string SpeedAmt = (troop.Speed + troop.SpeedPerLevel * (int)currentLevel).ToString();
+				string SpeedAmt = (troop.Speed + troop.SpeedPerLevel * currentLevel).ToString();
 				Draws.Add(FoilDraw.Label(new Rect(530, 320, 60, 32), SpeedAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				Draws.Add(FoilDraw.Label(new Rect(530, 270, 200, 50), "Speed", new Color(0.28235295f, 0.18039216f, 0.19215687f), true, "WorkshopTroop", new Vector2(), -3, false, 20));
 				if (currentLevel == 3)
@@ -726,7 +726,7 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 400, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 400, 60, 32), "+" + troop.DamagePerLevel, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string DamageAmt = (troop.Damage + troop.DamagePerLevel * (int)currentLevel).ToString();
+				string DamageAmt = (troop.Damage + troop.DamagePerLevel * currentLevel).ToString();
 				Draws.Add(FoilDraw.Label(new Rect(530, 400, 60, 32), DamageAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				Draws.Add(FoilDraw.Label(new Rect(530, 350, 200, 50), "Damage", new Color(0.28235295f, 0.18039216f, 0.19215687f), true, "WorkshopTroop", new Vector2(), -3, false, 20));
 				Draws.Add(FoilDraw.Label(new Rect(480, 460, 300, 50), troop.Description, Color.black, true, "WorkshopTroop", new Vector2(), -3, false, 18, AssetController.soupofjustice, true));
@@ -796,7 +796,7 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 240, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 240, 60, 32), "+" + hero.ActiveScalingValue, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string activeAmt = (hero.ActiveBaseValue + hero.ActiveScalingValue * (int)currentLevel) + " " + hero.ActiveUpgradeTag;
+				string activeAmt = (hero.ActiveBaseValue + hero.ActiveScalingValue * currentLevel) + " " + hero.ActiveUpgradeTag;
 				Draws.Add(FoilDraw.Label(new Rect(530, 240, 60, 32), activeAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				
 				Draws.Add(FoilDraw.Label(new Rect(530, 390, 200, 50), hero.PassiveName, new Color(0.28235295f, 0.18039216f, 0.19215687f), true, "WorkshopTroop", new Vector2(), -3, false, 20));
@@ -810,7 +810,7 @@ public class MainMenuController : MonoBehaviour
 					Draws.Add(FoilDraw.Texture(new Rect(525, 440, 60, 32), AssetController.Img_LevelBar_Empty234, true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -4));
 					Draws.Add(FoilDraw.Label(new Rect(525, 440, 60, 32), "+" + hero.PassiveScalingValue, new Color(0f, 100/255f, 0f), true, "WorkshopTroop", new Vector2(53*(currentLevel+1), 0), -5,false,14));
 				}
-				string passiveAmt = (hero.PassiveBaseValue + hero.PassiveScalingValue * (int)currentLevel) + " " + hero.PassiveUpgradeTag;
+				string passiveAmt = (hero.PassiveBaseValue + hero.PassiveScalingValue * currentLevel) + " " + hero.PassiveUpgradeTag;
 				Draws.Add(FoilDraw.Label(new Rect(530, 440, 60, 32), passiveAmt, Color.white, true, "WorkshopTroop", new Vector2(), -6,true,14));
 				Rect adjustedHeroPosition = new Rect(140+(512-hero.Portrait.width)*.56f*.75f,
 				                                      230+(512-hero.Portrait.height)*.56f*.75f,

@@ -921,7 +921,7 @@ public class LevelGenerator : MonoBehaviour
         List<PathNode> surroundingNodes = SurroundingNodes(toInst.location, false ,false, true);
         // choose what edge type we want to use
         GameObject edgeType = (SaveContainer.PlayLevel <= 2f || TutorialHandler.OnTutorial) ? singleBumper : edge;
-        bool doReplace = (SaveContainer.PlayLevel == 2f && !TutorialHandler.OnTutorial) ? true : false;
+        bool doReplace = SaveContainer.PlayLevel == 2f && !TutorialHandler.OnTutorial;
 
         // create standard 3x3 ground
         for (int i = 0; i <= 2; i++)
@@ -1324,8 +1324,8 @@ public class LevelGenerator : MonoBehaviour
             radius = 1.0f;
         }
 
-        int actualX = (int)UnityEngine.Random.Range(minX, maxX);
-        int actualY = (int)UnityEngine.Random.Range(minY, maxY);        
+        int actualX = UnityEngine.Random.Range(minX, maxX);
+        int actualY = UnityEngine.Random.Range(minY, maxY);        
 
         Vector3 randomPosition = adjLoc + new Vector3(actualX, 0, actualY);
 

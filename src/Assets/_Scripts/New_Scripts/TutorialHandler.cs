@@ -47,63 +47,63 @@ public class TutorialHandler : MonoBehaviour
 		float interval = 5.5f;
 		if (timeSinceStart <= TimeMark + interval)
 		{
-			return System.String.Format("THE GREEN BAR AT THE TOP LEFT CORNER SHOWS YOUR HERO'S HEALTH.");
+			return "THE GREEN BAR AT THE TOP LEFT CORNER SHOWS YOUR HERO'S HEALTH.";
 		}
 		if (timeSinceStart <= TimeMark + interval*2)
 		{
-			return System.String.Format("THE BLUE BAR BELOW IT SHOWS YOUR ABILITY COOLDOWN.");
+			return "THE BLUE BAR BELOW IT SHOWS YOUR ABILITY COOLDOWN.";
 		}
         if (timeSinceStart <= TimeMark + interval*3)
 		{
-			return System.String.Format("BUMPING INTO OBSTACLES WILL HURT YOU.");
+			return "BUMPING INTO OBSTACLES WILL HURT YOU.";
 		}
         if (timeSinceStart <= TimeMark + interval * 4)
 		{
-			return System.String.Format("FALLING OFF A CLIFF WILL KILL YOU INSTANTLY.");
+			return "FALLING OFF A CLIFF WILL KILL YOU INSTANTLY.";
 		}
         if (timeSinceStart <= TimeMark + interval * 5)
 		{
-			return System.String.Format("ON THE FIRST FEW LEVELS, BARRIERS WILL HELP PREVENT YOU FROM FALLING OFF CLIFFS.");
+			return "ON THE FIRST FEW LEVELS, BARRIERS WILL HELP PREVENT YOU FROM FALLING OFF CLIFFS.";
 		}
         if (timeSinceStart <= TimeMark + interval*6)
 		{
-			return System.String.Format("RUNNING INTO THE TROOPS TAILING YOU CAUSES YOU TO LOSE THEM.");
+			return "RUNNING INTO THE TROOPS TAILING YOU CAUSES YOU TO LOSE THEM.";
 		}
         if (timeSinceStart <= TimeMark + interval*7)
 		{
-			return System.String.Format("CASTLES AND TOWERS ONLY ATTACK YOU WHILE YOU HAVE TROOPS ATTACKING.");
+			return "CASTLES AND TOWERS ONLY ATTACK YOU WHILE YOU HAVE TROOPS ATTACKING.";
 		}
         if (timeSinceStart <= TimeMark + interval*8)
 		{
-			return System.String.Format("THEY'LL TRY TO TARGET YOU WHEN YOU'RE IN RANGE, SO WATCH YOUR HEALTH!");
+			return "THEY'LL TRY TO TARGET YOU WHEN YOU'RE IN RANGE, SO WATCH YOUR HEALTH!";
 		}
         if (timeSinceStart <= TimeMark + interval*9)
 		{
-			return System.String.Format("THE PAUSE BUTTON BOTH PAUSES THE GAME AND SHOWS A SETTINGS MENU.");
+			return "THE PAUSE BUTTON BOTH PAUSES THE GAME AND SHOWS A SETTINGS MENU.";
 		}
         if (timeSinceStart <= TimeMark + interval*10)
 		{
-			return System.String.Format("IF YOU WANT TO SEE THE TOWER RANGE, CLICK PAUSE AND TOGGLE RANGES ON.");
+			return "IF YOU WANT TO SEE THE TOWER RANGE, CLICK PAUSE AND TOGGLE RANGES ON.";
 		}
         if (timeSinceStart <= TimeMark + interval*11)
 		{
-			return System.String.Format("IF SWIPE INTERFACES ARE AWKWARD FOR YOU, TOGGLE DPAD ON.");
+			return "IF SWIPE INTERFACES ARE AWKWARD FOR YOU, TOGGLE DPAD ON.";
 		}
         if (timeSinceStart <= TimeMark + interval*12)
 		{
-			return System.String.Format("IF ITS HARD TO SEE OBSTACLES COMING, CONSIDER INCREASING THE ZOOM SETTING.");
+			return "IF ITS HARD TO SEE OBSTACLES COMING, CONSIDER INCREASING THE ZOOM SETTING.";
 		}
         if (timeSinceStart <= TimeMark + interval*13)
 		{
-			return System.String.Format("NOTICE THE MINI WINDOW IN THE TOP RIGHT CORNER THAT APPEARS WHEN YOUR TROOPS ARE ATTACKING.");
+			return "NOTICE THE MINI WINDOW IN THE TOP RIGHT CORNER THAT APPEARS WHEN YOUR TROOPS ARE ATTACKING.";
 		}
         if (timeSinceStart <= TimeMark + interval*14)
 		{
-			return System.String.Format("THE MINI WINDOW SHOWS WHAT YOUR TROOPS ARE DOING AND IS USEFUL FOR MONITORING TROOPS WHEN FAR AWAY.");
+			return "THE MINI WINDOW SHOWS WHAT YOUR TROOPS ARE DOING AND IS USEFUL FOR MONITORING TROOPS WHEN FAR AWAY.";
 		}
         if (timeSinceStart <= TimeMark + interval * 15)
         {
-            return System.String.Format("TO FINISH THIS TUTORIAL, DESTROY THE CASTLE OR OPEN THE MENU AND CHOOSE SKIP TUTORIAL.");
+            return "TO FINISH THIS TUTORIAL, DESTROY THE CASTLE OR OPEN THE MENU AND CHOOSE SKIP TUTORIAL.";
         }
 		return string.Empty;
 	}

@@ -287,7 +287,7 @@ public class Defenses : MonoBehaviour
 		}
 		PathFinding.lastPathInvalid = true;
 		StatContainer.AddBuildingsDestroyed();
-		Destroy(gameObject.gameObject);
+		Destroy(gameObject);
 	}
 	
 	public void TakeDamage(float amount)
