@@ -319,7 +319,7 @@ public class TortugaEgg : MonoBehaviour
                 {
                     if (Col.gameObject.CompareTag("Obstacle"))
                     {
-                        PathFinding.Reclaim(Col.transform.position, Mathf.CeilToInt(Col.gameObject.GetComponent<BoxCollider>().size.x), Mathf.CeilToInt(Col.gameObject.GetComponent<BoxCollider>().size.z), 1);
+                        PathFinding.Reclaim(Col.transform.position, Mathf.CeilToInt(Col.gameObject.GetComponent<BoxCollider>().size.x), Mathf.CeilToInt(Col.gameObject.GetComponent<BoxCollider>().size.z), PathFinding.OPENFLOOR);
 
                         if (Col.GetComponent<Litter>())
                             Col.GetComponent<Litter>().SpawnCrater();

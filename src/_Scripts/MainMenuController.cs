@@ -58,7 +58,7 @@ public class MainMenuController : MonoBehaviour
 		Application.targetFrameRate = 30;
 		currentMainMenuState = MainMenuState.MainScreen;
 		SelectedHero = HeroDataHub.HeroDataInfo[0].HeroName;
-		Draws.Add(FoilDraw.Texture(new Rect(0,0,1024,768), AssetController.MainMenu_BG, false, "BackGround", new Vector2(), 0));
+		Draws.Add(FoilDraw.Texture(new Rect(0,0,SCREENWIDTH,SCREENHEIGHT), AssetController.MainMenu_BG, false, "BackGround", new Vector2(), 0));
 		Screen.autorotateToLandscapeLeft = true;
 		Screen.autorotateToLandscapeRight = true;
 		Screen.autorotateToPortrait = false;
@@ -382,7 +382,7 @@ public class MainMenuController : MonoBehaviour
 		Draws = FoilDraw.ClearDraws(Draws, string.Empty, "Tooltip");
 		if(currentHeroModel != null)
 			currentHeroModel.SetActive(false);
-		Draws.Add(FoilDraw.Texture(new Rect(0f, 0f, 1024f, 768f), AssetController.Img_BlurryBG, false, "Tooltip", new Vector2(), -20));
+		Draws.Add(FoilDraw.Texture(new Rect(0f, 0f, SCREENWIDTH, SCREENHEIGHT), AssetController.Img_BlurryBG, false, "Tooltip", new Vector2(), -20));
 		Draws.Add(FoilDraw.Texture(Util.RectFromMinMax(102.4f, 0f, 921.6f, 768f), AssetController.Img_Store_BG, false, "Tooltip", new Vector2(), -21));
 		
 		Rect titleRect = Util.RectCenteredAt(512f, 103.68f, 512f, 115.2f);
@@ -887,7 +887,7 @@ public class MainMenuController : MonoBehaviour
 	void DrawConfirmScreen()
 	{
 		purchaseMessage = "Waiting For Store...";
-		Draws.Add(FoilDraw.Box(new Rect(0,0,1024,768), new Color(0f, 0f, 0f, 0.4f), "VerifyBox", -110));
+		Draws.Add(FoilDraw.Box(new Rect(0,0,SCREENWIDTH,SCREENHEIGHT), new Color(0f, 0f, 0f, 0.4f), "VerifyBox", -110));
 		Draws.Add(FoilDraw.Texture(new Vector2(174.5f,237.5f), AssetController.Img_Pause_Box, false, "VerifyBox", new Vector2(), -111));
 		Draws.Add(shopText = FoilDraw.Label(new Rect(442,224,216,128), purchaseMessage, Color.white, true, "VerifyBox", new Vector2(), -112,true,38));
 		Draws.Add(FoilDraw.Button(new Rect(392,384,286,128), AssetController.Btn_MainMenu_Base, 

@@ -559,7 +559,7 @@ public class MainGameController : MonoBehaviour {
 		if(GameState == MainGameState.InMotion)
 		{
 			GameState = MainGameState.Paused;
-			Draws.Add(FoilDraw.Box(new Rect(0,0,1024,768),new Color(0,0,0,0.4f),"ClearOnChange",-110));
+			Draws.Add(FoilDraw.Box(new Rect(0,0,FoilDraw.basisResolutionWidth,FoilDraw.basisResolutionHeight),new Color(0,0,0,0.4f),"ClearOnChange",-110));
 			Draws.Add(FoilDraw.Texture(new Vector2(174.5f,237.5f),AssetController.Img_Pause_Box,false,"ClearOnChange",Vector2.zero,-111));
 			Draws.Add(FoilDraw.Label(new Rect(272,209,216,128),"ZOOM",Color.white,true,"ClearOnChange",new Vector2(),-112,true,28));
 			ZoomLevel = FoilDraw.Slider(new Rect(272,299,216,64),null,null,null,"ClearOnChange",5,12,-112,(int)SaveContainer.ZoomLevel);
@@ -605,7 +605,7 @@ public class MainGameController : MonoBehaviour {
 	void SetUpVictoryDraws()
 	{
 		Draws = FoilDraw.ClearDraws(Draws,string.Empty,"ClearOnChange");
-		Draws.Add(FoilDraw.Box(new Rect(0,0,1024,768),new Color(0,0,0,0.4f),"ClearOnChange",-110));
+		Draws.Add(FoilDraw.Box(new Rect(0,0,FoilDraw.basisResolutionWidth,FoilDraw.basisResolutionHeight),new Color(0,0,0,0.4f),"ClearOnChange",-110));
 		if(!TutorialHandler.OnTutorial)
 		{
 			Draws.Add(FoilDraw.Texture(new Rect(100,177.5f,824,412),AssetController.Img_Stats_BG_Box,false,"ClearOnChange",Vector2.zero,-111));

@@ -346,7 +346,7 @@ public class PathFinding : MonoBehaviour
 	}
 	public List<Vector3> PathFromTill(Vector3 start, Vector3 end)
 	{
-		return SpiralPathUntilDefense(start, 3, end);
+		return SpiralPathUntilDefense(start, OBSTACLE, end);
 	}
 
 }

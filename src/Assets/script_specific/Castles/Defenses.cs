@@ -275,7 +275,7 @@ public class Defenses : MonoBehaviour
 			SoundTool.PlaySound(destroySound, false);
 		}
 		MainGameController.Controller.Shakes+= 1;
-		PathFinding.Reclaim(transform.position, width, height, 1);
+		PathFinding.Reclaim(transform.position, width, height, PathFinding.OPENFLOOR);
 		Instantiate(MainGameController.Controller.TowerDeath, transform.position, Quaternion.identity);
 		if (healthBar)
 		{
