@@ -1,4 +1,4 @@
-// The game's enums, with the members that the scripts use.
+// The game's enums.
 
 public enum MainMenuState { NotInMenu, MainScreen, Settings, WorkshopLanding, WorkshopHero, WorkshopTroop, WorkshopGems }
 

@@ -671,8 +671,6 @@ public class HeroScript : MonoBehaviour {
 		
 	}
 
-	#region ADDITIONAL PARAMETERS
-
 	//the cooldown for abilities
 	[HideInInspector] public float AbilityCD = 19;
 	[HideInInspector] public float AbilityMax = 19;
@@ -699,5 +697,4 @@ public class HeroScript : MonoBehaviour {
 	public void ForceJoin(TroopScript toAdd) {
 		CollectEgg(toAdd, false);
 	}
-	#endregion
 }
