@@ -1195,12 +1195,12 @@ public class MainGameController : MonoBehaviour {
 	{
 		for(int i = 0;i < 10;i++)
 		{
-			var Min = Instantiate(Controller.MinionSpawn,Vector3.zero,Quaternion.identity) as GameObject;
-			MinionSpawns.Add(Min);
-			Min.SetActive(false);
-			var Mind = Instantiate(Controller.MinionDeath,Vector3.zero,Quaternion.identity) as GameObject;
-			MinionDeaths.Add(Mind);
-			Mind.SetActive(false);
+			var minionSpawn = Instantiate(Controller.MinionSpawn,Vector3.zero,Quaternion.identity) as GameObject;
+			MinionSpawns.Add(minionSpawn);
+			minionSpawn.SetActive(false);
+			var minionDeath = Instantiate(Controller.MinionDeath,Vector3.zero,Quaternion.identity) as GameObject;
+			MinionDeaths.Add(minionDeath);
+			minionDeath.SetActive(false);
 		}
 	}
 		
