@@ -979,9 +979,9 @@ public class MainGameController : MonoBehaviour {
 		float x = 700;
 		float y = 580;
 
+		Draws = FoilDraw.ClearDraws(Draws, string.Empty, "DPad");
 		if(trueForOn)
 		{
-			Draws = FoilDraw.ClearDraws(Draws, string.Empty, "DPad");
 			CreateDPadButtons();
 			
 			abilitySpot = new Rect(842,460,PlayHeroData.MainGameActiveEnabled.width*1.2f,PlayHeroData.MainGameActiveEnabled.height*1.2f);
@@ -1014,8 +1014,6 @@ public class MainGameController : MonoBehaviour {
 		}
 		else
 		{
-			Draws = FoilDraw.ClearDraws(Draws, string.Empty, "DPad");
-			
 			abilitySpot = new Rect(180,580,PlayHeroData.MainGameActiveEnabled.width*1.2f,PlayHeroData.MainGameActiveEnabled.height*1.2f);
 			attackSpot = new Rect(x,y,AssetController.Btn_Attack.width*1.2f,AssetController.Btn_Attack.height*1.2f);
 			
